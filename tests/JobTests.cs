@@ -126,26 +126,28 @@ public class JobTests
         gun.bulletPrefab = Bullet();
         gun.ammoText = NewText();
         gun.shootClip = new[] { new AudioClip { name = "shot" } };
-        gun.ammo = gun.totalAmmo = 1;
-        StringWriter sound = new StringWriter();
+        gun.ammo = 2;
+        gun.totalAmmo = 1;
+        StringWriter sound = new();
         System.Console.SetOut(sound);
         Run(1, KeyCode.Space);
         Assert.Equal(35, GameObject.FindGameObjectWithTag("Bullet").GetComponent<Rigidbody>().velocity.x, 3);
-        Assert.Equal("AMMO: 0 / 1", gun.ammoText.text);
+        Assert.Equal("AMMO: 1 / 1", gun.ammoText.text);
         Assert.Contains("sound: shot", sound.ToString());
         Assert.InRange(tank.GetComponent<AudioSource>().pitch, 0.75f, 1.25f);
-        Run(1);
-        Run(1, KeyCode.Space);
         Run(1, KeyCode.R);
-        Assert.Equal("AMMO: 1 / 0", gun.ammoText.text);
+        Assert.Equal("AMMO: 2 / 0", gun.ammoText.text);
+        for (int i = 0; i < 3; i++)
+        {
+            Run(1, KeyCode.Space);
+            Run(1);
+        }
+        Assert.Equal(3, Count("Bullet"));
         gun.totalAmmo = 100;
-        Run(1);
         Run(1, KeyCode.R);
-        Assert.Equal("AMMO: 30 / 71", gun.ammoText.text);
-        Run(244);
-        Assert.Equal(1, Count("Bullet"));
-        Run(1);
-        Assert.Equal(0, Count("Bullet"));
+        Assert.Equal("AMMO: 30 / 70", gun.ammoText.text);
+        Run(242);
+        Assert.Equal(2, Count("Bullet"));
     }
 
     [Fact]
@@ -174,7 +176,7 @@ public class JobTests
         Health enemyLife = enemy.AddComponent<Health>();
         enemyLife.chanceOfDrop = 100;
         enemyLife.dropPrefabs = new[] { drop };
-        StringWriter sound = new StringWriter();
+        StringWriter sound = new();
         System.Console.SetOut(sound);
         Run(1);
         life.AdjustHealth(-30);
@@ -250,6 +252,8 @@ public class JobTests
         Assert.Equal(100, Health(player));
         Run(6);
         Assert.Equal(90, Health(player));
+        Run(50);
+        Assert.Equal(80, Health(player));
     }
 
     [Fact]

@@ -10,11 +10,11 @@ namespace UnityEngine;
 // The host's side: one build action per scene index, frames with the keys held, quitting.
 public static class Engine
 {
-    public static readonly List<Action> Scenes = new List<Action>();
-    internal static List<GameObject> objects = new List<GameObject>();
-    internal static Dictionary<GameObject, int> destroyAt = new Dictionary<GameObject, int>();
+    public static readonly List<Action> Scenes = new();
+    internal static List<GameObject> objects = new();
+    internal static Dictionary<GameObject, int> destroyAt = new();
     internal static int frame, active, pending = -1;
-    static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+    static HashSet<(Collider, Collider)> touching = new();
 
     // Takes the object and its children out of the scene: a prefab, or one destroyed.
     public static GameObject Prefab(GameObject obj)
@@ -93,7 +93,7 @@ public class Object
 
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
-        Dictionary<object, object> clones = new Dictionary<object, object>();
+        Dictionary<object, object> clones = new();
         GameObject copy = Clone(original, clones);
         // References inside the prefab (a muzzle child, say) point at the clone's own.
         foreach (Component c in clones.Values.OfType<Component>())
@@ -123,7 +123,7 @@ public class Object
             clones[c] = made;
         }
         copy.transform = (Transform)clones[original.transform];
-        copy.transform.children = new List<Transform>();
+        copy.transform.children = new();
         foreach (Transform child in original.transform.children)
             Clone(child.gameObject, clones).transform.SetParent(copy.transform);
         return copy;
@@ -153,7 +153,7 @@ public class GameObject : Object
     public string tag = "Untagged";
     public int layer;
     public Transform transform;
-    internal List<Component> components = new List<Component>();
+    internal List<Component> components = new();
 
     public GameObject(string name)
     {
@@ -184,7 +184,7 @@ public class Transform : Component
     public Vector3 localPosition;
     public float yaw, pitch;
     internal Transform parent;
-    internal List<Transform> children = new List<Transform>();
+    internal List<Transform> children = new();
 
     float Yaw => yaw + (parent == null ? 0 : parent.Yaw);
 

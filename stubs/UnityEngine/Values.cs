@@ -71,7 +71,7 @@ public enum KeyCode
 // The keys that the host holds in this frame. The axes come from the arrow keys.
 public static class Input
 {
-    internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), previous = new HashSet<KeyCode>();
+    internal static HashSet<KeyCode> held = new(), previous = new();
 
     public static bool GetKey(KeyCode key) => held.Contains(key);
 
@@ -97,7 +97,7 @@ public static class Random
 // Kept in memory for the run; a missing key reads 0.
 public static class PlayerPrefs
 {
-    static Dictionary<string, int> values = new Dictionary<string, int>();
+    static Dictionary<string, int> values = new();
 
     public static int GetInt(string key) => values.GetValueOrDefault(key);
 
