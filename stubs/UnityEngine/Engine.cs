@@ -65,7 +65,7 @@ public static class Engine
             Call(c, "OnApplicationQuit");
     }
 
-    static List<Component> Components() => objects.SelectMany(o => o.components).ToList();
+    internal static List<Component> Components() => objects.SelectMany(o => o.components).ToList();
 
     // Messages go by name, private methods too, like the engine's.
     internal static void Call(Component c, string method, params object[] args) =>

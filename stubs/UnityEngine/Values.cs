@@ -143,7 +143,7 @@ public static class Physics
         hitInfo = new RaycastHit();
         Vector3 d = end - start;
         float nearest = float.MaxValue;
-        foreach (Collider c in Engine.objects.SelectMany(o => o.components).OfType<Collider>())
+        foreach (Collider c in Engine.Components().OfType<Collider>())
         {
             Vector3 to = c.transform.position - start;
             float t = Math.Clamp((to.x * d.x + to.y * d.y + to.z * d.z) / (d.x * d.x + d.y * d.y + d.z * d.z), 0, 1);
